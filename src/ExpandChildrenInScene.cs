@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+/// <summary>
+/// No arguments.
+/// </summary>
+[Serializable]
+public class ExpandChildrenInScene : UnityEvent { }

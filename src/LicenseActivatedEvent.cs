@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+/// <summary>
+/// Event with no arguments.
+/// </summary>
+[Serializable]
+public class LicenseActivatedEvent : UnityEvent { }

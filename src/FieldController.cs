@@ -18,7 +18,7 @@ public class FieldController : BaseTreeElementController
 	{
 		Element = fieldElement;
 		var nameRectTransform = PrimitiveName.transform as RectTransform;
-		if (fieldElement.Type == AltUnityType.PRIMITIVE)
+		if (fieldElement.Type == AltUnityType.primitive)
 		{
 			PrimitivePrefab.SetActive(true);
 			NonPrimitivePrefab.SetActive(false);

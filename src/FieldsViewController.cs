@@ -51,7 +51,7 @@ public class FieldsViewController : BaseTreeViewController
                 InspectorController.Instance.OnGetAllProperties(InspectorController.Instance.SelectedObject, ElementInfoData.SelectedComponent);
             }
         }
-        ElementsChanged();
+        ElementsChanged.Invoke();
     }
 
     public override void Setup(object element, GameObject gameObject)
@@ -127,7 +127,7 @@ public class FieldsViewController : BaseTreeViewController
         Clear();
         AddHeaderAndHisChildToList(classList, "Class" + type);
         AddHeaderAndHisChildToList(inheritedList, "Inherited" + type);
-        ElementsChanged();
+        ElementsChanged.Invoke();
     }
 
     /// <summary>
@@ -150,7 +150,7 @@ public class FieldsViewController : BaseTreeViewController
         {
             addPropertyFromObject(propertyValueJson, parent);
         }
-        ElementsChanged();
+        ElementsChanged.Invoke();
     }
 
     void addPropertyFromObject(string propertyValueJson, FieldElement parent)

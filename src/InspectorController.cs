@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Altom.AltUnityDriver;
-using Altom.AltUnityDriver.Commands;
-using Altom.AltUnityDriver.Logging;
 using Altom.AltUnityInspector.General.Ride;
 using Altom.AltUnityInspector.MethodCaller;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Single scene controller that turns UI actions into driver requests and driver replies into

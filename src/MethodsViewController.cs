@@ -29,7 +29,7 @@ public class MethodsViewController : BaseTreeViewController
             InspectorController.Instance.OnGetAllMethods(InspectorController.Instance.SelectedObject, ElementInfoData.SelectedComponent);
         }
 
-        ElementsChanged();
+        ElementsChanged.Invoke();
     }
 
 
@@ -70,7 +70,7 @@ public class MethodsViewController : BaseTreeViewController
         AddHeaderAndHisChildToList<string>(classMethodsReceived, "ClassMethod");
         sortListOfMethods(inheritedMethodsReceived);
         AddHeaderAndHisChildToList<string>(inheritedMethodsReceived, "InheritedMethods");
-        ElementsChanged();
+        ElementsChanged.Invoke();
     }
 
     /// <summary>

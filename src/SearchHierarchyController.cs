@@ -1,7 +1,6 @@
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using Altom.AltUnityDriver;
 using UnityEngine.EventSystems;
 

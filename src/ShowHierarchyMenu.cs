@@ -5,6 +5,6 @@ using UnityEngine.Events;
 /// <summary>
 /// Placement of the hierarchy menu relative to its position.
 /// </summary>
-public enum Direction { Up, Down, Right, Left };
+public enum Direction { TopLeft, TopRight, BottomLeft, BottomRight };
 [Serializable]
 public class ShowHierarchyMenu : UnityEvent<Vector3, string, Direction> { }

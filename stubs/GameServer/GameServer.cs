@@ -126,6 +126,7 @@ namespace StandInGame
             {
             }
             client.Close();
+            Console.WriteLine("The driver disconnected");
         }
 
         private void print(string text)

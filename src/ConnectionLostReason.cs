@@ -1,0 +1,4 @@
+/// <summary>
+/// Why the connection to the game ended.
+/// </summary>
+public enum ConnectionLostReason { ConnectionLost, UserDisconnect, InspectorDestroyed, IncompatibleVersion }

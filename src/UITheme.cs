@@ -1,0 +1,4 @@
+/// <summary>
+/// The settings panel's theme options.
+/// </summary>
+public enum UITheme { Dark, Light }

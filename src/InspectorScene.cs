@@ -71,14 +71,6 @@ public static class InspectorScene
     {
         var hierarchy = node("Hierarchy", root, 170, 360, 320, 480);
         var scrollRect = scrollView("HierarchyScrollView", hierarchy.transform, 0, -30, 320, 400);
-        var hierarchyController = hierarchy.AddComponent<HierarchyController>();
-        hierarchyController.ParentElementPrefab = hierarchyRow("ParentElement", prefabs, true, hierarchyData, themeData, settingsData);
-        hierarchyController.ChildElementPrefab = hierarchyRow("ChildElement", prefabs, false, hierarchyData, themeData, settingsData);
-        hierarchyController.Content = scrollRect.content.gameObject;
-        hierarchyController.HierarchyData = hierarchyData;
-        hierarchyController.ScrollRect = scrollRect;
-        hierarchyController.SearchData = searchData;
-
         var searchBar = node("SearchBar", hierarchy.transform, 0, 200, 320, 30);
         var searchInputField = inputField("SearchInputField", searchBar.transform, 0, 0, 240);
         searchInputField.placeholder.GetComponent<TMP_Text>().text = "Search by";
@@ -98,6 +90,16 @@ public static class InspectorScene
         searchInputField.onValueChanged.AddListener(searchController.OnSearchTextChange);
         searchInputField.onDeselect.AddListener(text => searchController.OnDeselectInputField());
         searchInputField.onEndEdit.AddListener(text => searchController.DiscardEnter());
+
+        // Added after the search bar's controller, so that on a lost connection the search resets
+        // before the hierarchy empties its rows.
+        var hierarchyController = hierarchy.AddComponent<HierarchyController>();
+        hierarchyController.ParentElementPrefab = hierarchyRow("ParentElement", prefabs, true, hierarchyData, themeData, settingsData);
+        hierarchyController.ChildElementPrefab = hierarchyRow("ChildElement", prefabs, false, hierarchyData, themeData, settingsData);
+        hierarchyController.Content = scrollRect.content.gameObject;
+        hierarchyController.HierarchyData = hierarchyData;
+        hierarchyController.ScrollRect = scrollRect;
+        hierarchyController.SearchData = searchData;
 
         var menuNavigation = selectors.AddComponent<MenuNavigationController>();
         var selectorNames = new[] { "Name", "Tag", "Layer", "Component", "Id", "Path", "Text" };

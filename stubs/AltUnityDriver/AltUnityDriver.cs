@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 
 namespace Altom.AltUnityDriver
@@ -17,6 +18,7 @@ namespace Altom.AltUnityDriver
     {
         public static readonly string VERSION = "1.6.5";
 
+        private static readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { Converters = { new StringEnumConverter() } });
         private readonly TcpClient client;
         private readonly StreamReader reader;
         private readonly StreamWriter writer;
@@ -31,7 +33,7 @@ namespace Altom.AltUnityDriver
 
         private T send<T>(string command, object parameters = null)
         {
-            var request = parameters == null ? new JObject() : JObject.FromObject(parameters);
+            var request = parameters == null ? new JObject() : JObject.FromObject(parameters, serializer);
             request["command"] = command;
             writer.WriteLine(request.ToString(Formatting.None));
             var line = reader.ReadLine();

@@ -58,9 +58,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            var source = original is Component component ? component.gameObject : (GameObject)(Object)original;
-            var copy = Engine.Clone(source, parent);
-            return original is Component ? (T)(Object)copy.GetComponent(original.GetType()) : (T)(Object)copy;
+            return (T)(Object)Engine.Clone((GameObject)(Object)original, parent);
         }
 
         public static void Destroy(Object obj)
@@ -327,7 +325,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentValue; }
-            set { SetParent(value); }
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays = false)

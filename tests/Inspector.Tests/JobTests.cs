@@ -361,9 +361,7 @@ public class JobTests
 
             session.Get<Slider>("ColorPicker/RGB_R/Slider").value = 0;
             session.Get<Slider>("ColorPicker/RGB_G/Slider").value = 255;
-            var width = session.Get<TMP_InputField>("HighlightWidthSettings/InputField (TMP)");
-            width.text = "4";
-            width.onEndEdit.Invoke(width.text);
+            session.Get<Slider>("HighlightWidthSettings/Slider").value = 4;
             session.Get<TMP_Dropdown>("MaxFramerateSettings/Dropdown").value = 3;
             Assert.Equal(120, Application.targetFrameRate);
             Session.Click(session.Get<Toggle>("ShowDisabledObjectsAtSettings/Toggle"));

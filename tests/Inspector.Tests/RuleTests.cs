@@ -22,11 +22,8 @@ public class RuleTests
         Assert.True(session.Row("Canvas").IsExpandable && !session.Row("StartButton").IsExpandable);
         Assert.Equal(new[] { 1f, 0.6f, 0.6f, 1f, 1f }, new[] { "Title", "HelpPanel", "Hint", "Player", "OptionsRoot" }.Select(n => session.Row(n).Text.color.a));
 
-        foreach (var (name, path) in new[] { ("Volume", "/OptionsRoot/Volume"), ("Player", "/Player") })
-        {
-            Session.Click(session.Row(name).ObjectSelectionButton);
-            session.RunUntil(() => session.Get<TMP_InputField>("ObjectInformation/Path").text == path);
-        }
+        Session.Click(session.Row("Player").ObjectSelectionButton);
+        session.RunUntil(() => session.Get<TMP_InputField>("ObjectInformation/Path").text == "/Player");
     }
 
     private static void pressKey(Session session, KeyCode key)

@@ -30,11 +30,6 @@ namespace UnityEngine.Events
             get { return listeners.ToArray(); }
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
         /// <summary>
         /// A copy whose listeners on remapped objects are bound to their copies, as persistent
         /// listeners are when a tree is instantiated.

@@ -200,7 +200,6 @@ public static class InspectorScene
         var componentController = componentRow.AddComponent<ComponentController>();
         componentController.Name = inputField("Name", componentRow.transform, 0, 10, 280);
         componentController.AssemblyNameValue = inputField("Assembly", componentRow.transform, 0, -10, 280);
-        componentRow.AddComponent<Button>().onClick.AddListener(componentController.SelectComponent);
 
         var methodsFieldsProperties = node("MethodsFieldsProperties", content.transform, 0, -700, 300, 400);
         var methodsFieldsPropertiesController = methodsFieldsProperties.AddComponent<MethodsFieldsPropertiesController>();
@@ -210,6 +209,9 @@ public static class InspectorScene
         methodsFieldsPropertiesController.MethodsButton = button("MethodsButton", methodsFieldsProperties.transform, "Methods", methodsFieldsPropertiesController.MethodsButtonPressed, -100, 150, 90).gameObject;
         methodsFieldsPropertiesController.FieldsButton = button("FieldsButton", methodsFieldsProperties.transform, "Fields", methodsFieldsPropertiesController.FieldsButtonsPressed, 0, 150, 90).gameObject;
         methodsFieldsPropertiesController.PropertiesButton = button("PropertiesButton", methodsFieldsProperties.transform, "Properties", methodsFieldsPropertiesController.PropertiesButtonPressed, 100, 150, 90).gameObject;
+        var componentButton = componentRow.AddComponent<Button>();
+        componentButton.onClick.AddListener(methodsFieldsPropertiesController.Clear);
+        componentButton.onClick.AddListener(componentController.SelectComponent);
 
         var methodRow = treeRow("MethodRow", prefabs);
         var methodController = methodRow.AddComponent<MethodController>();
@@ -398,6 +400,7 @@ public static class InspectorScene
 
         var helpPanel = overlay("HelpPanel", screenshotView.transform, "Select an object, then one of its components, to see its methods, fields and properties.");
         helpPanel.gameObject.AddComponent<HelpPanelController>();
+        helpPanel.ChangeVisibilityOfOverlayPanel(true);
         var link = node("Link", helpPanel.transform, 0, -30, 300, 20);
         var linkText = link.AddComponent<TextMeshProUGUI>();
         linkText.text = "Read the <link=\"https://docs.example/inspector\">documentation</link>";
@@ -435,7 +438,7 @@ public static class InspectorScene
         for (var i = 0; i < channels.Length; i++)
         {
             var channel = node(channels[i].ToString(), colorPicker.transform, 0, 10 - i * 20, 200, 20);
-            var channelSlider = slider("Slider", channel.transform, 0, 255, 255, true);
+            var channelSlider = slider("Slider", channel.transform, 0, 255, 0, true);
             var channelInput = inputField("InputField (TMP)", channel.transform, 80, 0, 40);
             var setValue = channel.AddComponent<SetValueFromSlider>();
             setValue.InputField = channelInput;
@@ -459,6 +462,7 @@ public static class InspectorScene
         widthValue.Slider = widthSlider;
         widthValue.MaxValue = 10;
         widthValue.IsFloat = true;
+        widthSlider.onValueChanged.AddListener(widthValue.SetText);
         widthInput.onEndEdit.AddListener(widthValue.ChangeSliderPosition);
 
         dropdown("Dropdown", settingsRow("MaxFramerateSettings", panel.transform, "Max frame rate", 4), "15", "30", "60", "120", "Unlimited");

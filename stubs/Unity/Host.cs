@@ -17,7 +17,7 @@ namespace UnityEngine.StandIn
 
         /// <summary>
         /// Runs frames at Application.targetFrameRate (60 when unset) until Ctrl+C, then destroys
-        /// every object so that OnDestroy runs.
+        /// every object so that OnDestroy runs, and writes the preferences, as the player does at quit.
         /// </summary>
         public static void Run()
         {
@@ -39,6 +39,7 @@ namespace UnityEngine.StandIn
                 }
             }
             Engine.DestroyAll();
+            PlayerPrefs.Save();
         }
 
         public static void SetFocus(bool focused)

@@ -101,6 +101,12 @@ public class JobTests
         Session.Click(methodRows(session)[0].DropDownImage.GetComponent<Button>());
         session.RunUntil(() => methodRows(session).Length == 4);
         Assert.Equal("InheritedMethods", methodRows(session)[1].NameInputField.text);
+
+        Session.Click(session.Components().First(c => c.Name.text == "Health").GetComponent<Button>());
+        session.RunUntil(() => methodRows(session).Any(r => r.NameInputField.text == "Heal(Int32) Void"));
+        Assert.DoesNotContain(methodRows(session), r => r.NameInputField.text == "Jump() Void");
+        session.Click("FieldsButton");
+        session.RunUntil(() => FieldRows(session).Select(FieldText).Contains("max=100"));
     }
 
     private static MethodController[] methodRows(Session session)
@@ -526,6 +532,9 @@ public class JobTests
         var field = session.Get<TMP_InputField>("HighlightWidthSettings/InputField (TMP)");
         slider.value = 2.5f;
         Assert.Equal("2.5", field.text);
+        field.text = "wide";
+        field.onEndEdit.Invoke(field.text);
+        Assert.Equal(2.5f, slider.value);
         field.text = "42";
         field.onEndEdit.Invoke(field.text);
         Assert.Equal(10f, slider.value);

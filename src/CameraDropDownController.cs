@@ -39,8 +39,8 @@ public class CameraDropDownController : MonoBehaviour
 		{
 			options.Add(camera.name);
 		}
-		// The placeholder guarantees options[0] exists for the selection below, but that
-		// placeholder text also becomes SelectedCamera.
+		// The placeholder guarantees options[0] exists for the selection below; with no cameras
+		// there is no selected camera.
 		if (cameras.Count == 0)
 		{
 			options.Add("No Camera Available");
@@ -57,7 +57,7 @@ public class CameraDropDownController : MonoBehaviour
 		}
 		CameraDropDown.AddOptions(options);
 		CameraDropDown.value = 0;
-		InspectorController.Instance.AltUnityDriverController.SelectedCamera = options[0];
+		InspectorController.Instance.AltUnityDriverController.SelectedCamera = cameras.Count == 0 ? null : options[0];
 	}
 
 	private void onConnectionLost(ConnectionLostReason reason)

@@ -7,8 +7,8 @@ public class InputFieldController : MonoBehaviour
 
     public void SetTextFromFloat(float value)
     {
-        // The "#.##" format drops zeros: 0 shows as empty and 0.5 shows as ".5".
-        InputField.text = value.ToString("#.##");
+        // The "0.##" format keeps the leading zero: 0 shows as "0" and 0.5 shows as "0.5".
+        InputField.text = value.ToString("0.##");
 
     }
 }

@@ -274,10 +274,9 @@ public class LogsController : MonoBehaviour, IScrollableElements
 		visibleLogs.Clear();
 		LogsData.LogText.Clear();
 		logLineCounter = 0;
-		// The view is refreshed before the width is reset, so listeners still read the old maximum
-		// width during this call.
-		onElementsChanged();
+		// The width is reset before the view is refreshed, so listeners read the empty list's width.
 		currentMaxLogLength = 0;
+		onElementsChanged();
 	}
 
 	public float GetElementMaxWidth()
@@ -387,7 +386,7 @@ public class LogsController : MonoBehaviour, IScrollableElements
 			{
 				// Leading and trailing newlines are removed and each remaining stack line is
 				// indented by four spaces under the message.
-				sb.Append("    " + logData.StackTrace.Trim('\n').Replace("\n", "\n    "));
+				sb.Append("    " + logData.StackTrace.Trim('\n').Replace("\n", "\n    ") + "\n");
 			}
 		}
 		return sb.ToString();

@@ -170,9 +170,7 @@ public class SceneDropDownController : MonoBehaviour
     {
         if (version!= "")
         {
-            // Ordinal string comparison, not a numeric version comparison: "1.10.0" sorts before
-            // "1.6.2", so it would be treated as older.
-            if (version.CompareTo("1.6.2") > 0)
+            if (System.Version.TryParse(version, out var serverVersionNumber) && serverVersionNumber > new System.Version(1, 6, 2))
             {
                 AdditiveToggle.interactable = true;
                 label.color = new Color(InspectorController.Instance.ThemeData.TextColor.r, InspectorController.Instance.ThemeData.TextColor.g, InspectorController.Instance.ThemeData.TextColor.b, 1f);

@@ -70,9 +70,8 @@ public class ScreenshotViewController : MonoBehaviour
         {
             if (screenAction == ScreenAction.Press)
             {
-                // Ordinal string comparison, so "1.6.10" sorts below "1.6.4" and would take the
-                // older path. An empty version also takes the older path.
-                if(serverVersion.CompareTo("1.6.4") > 0)
+                // Compared as version numbers; an empty or unparsable version takes the older path.
+                if(Version.TryParse(serverVersion, out var serverVersionNumber) && serverVersionNumber > new Version(1, 6, 4))
                 {
                     handlePress();
                 }
@@ -100,7 +99,7 @@ public class ScreenshotViewController : MonoBehaviour
 
             if (screenAction == ScreenAction.Swipe || screenAction == ScreenAction.Swiping)
             {
-                if(serverVersion.CompareTo("1.6.4") > 0)
+                if(Version.TryParse(serverVersion, out var serverVersionNumber) && serverVersionNumber > new Version(1, 6, 4))
                 {
                     handleSwipe();
                 }

@@ -120,7 +120,7 @@ public class SettingsView : MonoBehaviour
         highlightWidthInputField.text = SettingsData.HighlightWidth.ToString();
 
         highlightWidthSlider.onValueChanged.AddListener(OnHighlightWidthValueChanged);
-        // This is invoked once by hand so the input field gets the "#.##" formatting and
+        // This is invoked once by hand so the input field gets the "0.##" formatting and
         // SettingsData is written through the same path as user edits.
         highlightWidthSlider.onValueChanged.Invoke(SettingsData.HighlightWidth);
 
@@ -165,9 +165,8 @@ public class SettingsView : MonoBehaviour
     }
     public void OnHighlightWidthValueChanged(float value)
     {
-        // "#.##" keeps at most two decimals: 1.234 shows "1.23", 2.5 shows "2.5", and 0 shows an
-        // empty string.
-        highlightWidthInputField.text = value.ToString("#.##");
+        // "0.##" keeps at most two decimals: 1.234 shows "1.23", 2.5 shows "2.5", and 0 shows "0".
+        highlightWidthInputField.text = value.ToString("0.##");
         SettingsData.HighlightWidth = value;
     }
 

@@ -539,6 +539,8 @@ public class JobTests
         field.onEndEdit.Invoke(field.text);
         Assert.Equal(10f, slider.value);
         Assert.Equal("10", field.text);
+        slider.value = 0;
+        Assert.Equal("0", field.text);
 
         var scrollbar = session.Get<Scrollbar>("HierarchyScrollView/Scrollbar");
         scrollbar.size = 0.01f;

@@ -114,6 +114,23 @@ public class RuleTests
     }
 
     [Fact]
+    public void ServerVersionsAreComparedAsNumbers()
+    {
+        using (var session = new Session(game => game["serverVersion"] = "1.10.0").Connected())
+        {
+            Assert.True(session.Get<Toggle>("AdditiveToggle").interactable);
+        }
+        using (var session = new Session(game => game["serverVersion"] = "1.6.10").Connected())
+        {
+            session.Get<MouseOverThisObject>("Screenshot").OnPointerEnter(new PointerEventData());
+            Session.Click(session.Get<Toggle>("Actions/Press"));
+            pressKey(session, KeyCode.A);
+            session.RunUntil(() => session.Requests("keyUp") == 1);
+            Assert.Equal(0, session.Requests("pressKey"));
+        }
+    }
+
+    [Fact]
     public void LastLoadedSceneStaysLoaded()
     {
         using var session = new Session(game => game["scenes"][2]["loaded"] = false).Connected();
@@ -175,6 +192,23 @@ public class RuleTests
     }
 
     [Fact]
+    public void ErrorStackTracesEndTheirEntryAndClearingResetsTheWidth()
+    {
+        using var session = new Session(startGame: false);
+        session.Frames(1);
+        session.Click("LogsButton");
+        Debug.LogError("an error");
+        Debug.Log("next message");
+        session.RunUntil(() => JobTests.LogLines(session).Any(l => l.Contains("next message")));
+        session.Click("CopyButton");
+        Assert.Matches(@"    at .*\n\d{4}-\d\d-\d\d \d\d:\d\d:\d\d: next message", GUIUtility.systemCopyBuffer);
+
+        session.Click("ClearButton");
+        session.Frames(1);
+        Assert.Equal(0f, session.Get<RectTransform>("LogsPanel/ScrollView/Viewport/Content").sizeDelta.x);
+    }
+
+    [Fact]
     public void CameraDropDownShowsADisabledPlaceholderWithoutCameras()
     {
         using var session = new Session(game => game["cameras"] = new JArray()).Connected();
@@ -182,5 +216,8 @@ public class RuleTests
         Assert.Equal("No Camera Available", dropdown.options.Single().text);
         Assert.False(dropdown.enabled);
         Assert.Equal(Color.grey, session.Get<TextMeshProUGUI>("CameraDropDown/Label").color);
+        Session.Click(session.Row("Player").ObjectSelectionButton);
+        session.RunUntil(() => session.Requests("findObject") == 1);
+        Assert.Null((string)JobTests.Sent(session, "findObject")["cameraName"]);
     }
 }

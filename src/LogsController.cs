@@ -384,8 +384,9 @@ public class LogsController : MonoBehaviour, IScrollableElements
 		{
 			if (!string.IsNullOrEmpty(logData.StackTrace))
 			{
-				// Leading and trailing newlines are removed and each remaining stack line is
-				// indented by four spaces under the message.
+				// Leading and trailing newlines are removed, each remaining stack line is indented
+				// by four spaces under the message, and the part ends with a newline, as the
+				// message does.
 				sb.Append("    " + logData.StackTrace.Trim('\n').Replace("\n", "\n    ") + "\n");
 			}
 		}

@@ -17,7 +17,8 @@ namespace UnityEngine.StandIn
 
         /// <summary>
         /// Runs frames at Application.targetFrameRate (60 when unset) until Ctrl+C, then destroys
-        /// every object so that OnDestroy runs, and writes the preferences, as the player does at quit.
+        /// every object so that OnDestroy runs, and writes the preferences as the player does at
+        /// quit.
         /// </summary>
         public static void Run()
         {

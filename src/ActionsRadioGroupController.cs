@@ -4,7 +4,7 @@ using Altom.AltUnityDriver;
 
 
 /// <summary>
-/// Maps the radio toggle index to a screen action and broadcasts it; index 3 has no case and falls
+/// Maps the radio toggle index to a screen action and broadcasts it; an index with no case falls
 /// back to Selecting.
 /// </summary>
 public class ActionsRadioGroupController : MonoBehaviour
@@ -30,7 +30,7 @@ public class ActionsRadioGroupController : MonoBehaviour
             case 2:
                 _action = ScreenAction.Swipe;
                 break;
-            case 4:
+            case 3:
                 _action = ScreenAction.Swiping;
                 break;
         }

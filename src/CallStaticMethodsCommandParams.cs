@@ -18,7 +18,7 @@ internal class CallStaticMethodsCommandParams : ICommandParams
     }
 
     /// <summary>
-    /// Returns false when this instance has no array; order of the strings matters for
+    /// Returns false when either instance has no array; order of the strings matters for
     /// SequenceEqual.
     /// </summary>
     public override bool Equals(object obj)
@@ -26,6 +26,7 @@ internal class CallStaticMethodsCommandParams : ICommandParams
         var parameters = obj as CallStaticMethodsCommandParams;
         return parameters != null &&
                Parameters != null &&
+               parameters.Parameters != null &&
                Parameters.SequenceEqual(parameters.Parameters);
     }
 }

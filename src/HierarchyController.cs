@@ -262,7 +262,7 @@ public class HierarchyController : MonoBehaviour
 
     private void deselectElement()
     {
-        deselectElement(hierarchyElements[indexOfNextMatch]);
+        deselectElement(selectedHierarchyElement);
     }
 
     private void deselectElement(HierarchyElement hierarchyElement)

@@ -25,6 +25,11 @@ public class ImageThemeColorController : MonoBehaviour
         UiEvents.Instance.OnThemeChanged.AddListener(ThemeChanged);
     }
 
+    protected void OnDestroy()
+    {
+        UiEvents.Instance.OnThemeChanged.RemoveListener(ThemeChanged);
+    }
+
     protected void OnEnable()
     {
         ThemeChanged();

@@ -35,6 +35,11 @@ public class ScrollController : MonoBehaviour
         UiEvents.Instance.OnScreensizeChanged.AddListener(screenSizeChanged);
     }
 
+    protected void OnDestroy()
+    {
+        UiEvents.Instance.OnScreensizeChanged.RemoveListener(screenSizeChanged);
+    }
+
     private void screenSizeChanged()
     {
         if (gameObject.activeInHierarchy)

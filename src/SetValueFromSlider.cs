@@ -30,9 +30,9 @@ public class SetValueFromSlider : MonoBehaviour
 
     public void ValueChanged(string value)
     {
-        // Text that is not an integer makes Convert.ToInt32 throw; valid input is clamped to
-        // 0..255.
-        int val = System.Convert.ToInt32(value);
+        // Text that is not an integer falls back to the last accepted value; the result is
+        // clamped to 0..255.
+        int val = int.TryParse(value, out var parsed) ? parsed : (int)CorrectValue;
         val = Mathf.Clamp(val, 0, 255);
         SetText(val);
     }

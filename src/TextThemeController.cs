@@ -18,6 +18,11 @@ public class TextThemeController : MonoBehaviour
         UiEvents.Instance.OnThemeChanged.AddListener(ThemeChanged);
     }
 
+    protected void OnDestroy()
+    {
+        UiEvents.Instance.OnThemeChanged.RemoveListener(ThemeChanged);
+    }
+
     protected void OnEnable()
     {
         ThemeChanged();

@@ -54,8 +54,8 @@ public static class UIExtensions
         var availableSpace = contentSize - viewSize;
 
         // Example: distance 50, content 600 and view 200 give 0.125. When the content fits inside
-        // the view, availableSpace is 0 or negative.
-        return distance / availableSpace;
+        // the view there is nothing to scroll, so the distance is 0.
+        return availableSpace > 0 ? distance / availableSpace : 0;
     }
     public static void ScrollToCenter(this ScrollRect scrollRect, RectTransform target)
     {

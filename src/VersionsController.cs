@@ -25,6 +25,12 @@ public class VersionsController : MonoBehaviour
         UiEvents.Instance.OnConnectionLost.AddListener(onConnectionLost);
     }
 
+    protected void OnDestroy()
+    {
+        UiEvents.Instance.OnServerVersionReceived.RemoveListener(SetServerVersion);
+        UiEvents.Instance.OnConnectionLost.RemoveListener(onConnectionLost);
+    }
+
     protected void Update()
     {
         if (ServerVersionInputFieldText.text != serverVersion)

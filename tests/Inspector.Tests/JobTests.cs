@@ -437,6 +437,11 @@ public class JobTests
     public void J18_DisconnectAndConnectionLossClearTheViews()
     {
         using var session = new Session().Connected();
+        // The scene toggles are started, then destroyed by the loss; their theme listeners must go
+        // with them.
+        session.Click("LoadSceneButton");
+        session.Frames(1);
+        var themeListeners = themeListenerCount();
         session.Game.Stop();
         session.Click("RefreshButton");
         session.RunUntil(() => session.Rows().Count == 0 && !InspectorController.IsConnected);
@@ -444,6 +449,8 @@ public class JobTests
 
         session.Game.Start();
         session.Connected();
+        session.Frames(1);
+        Assert.Equal(themeListeners, themeListenerCount());
         Session.Click(session.Row("StartButton").ObjectSelectionButton);
         session.RunUntil(() => session.Get<TMP_InputField>("ObjectInformation/Name").text == "StartButton");
         session.Click("DisconnectButton");
@@ -455,6 +462,11 @@ public class JobTests
         session.Frames(250);
         Assert.False(InspectorController.IsConnected);
         Assert.Equal(versions, session.Requests("getServerVersion"));
+    }
+
+    private static int themeListenerCount()
+    {
+        return ((Array)typeof(UnityEngine.Events.UnityEventBase).GetProperty("Listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UiEvents.Instance.OnThemeChanged)).Length;
     }
 
     [Fact]

@@ -703,9 +703,9 @@ public class HierarchyController : MonoBehaviour
         {
             generating = false;
             generatedId = Random.Range(int.MinValue, int.MaxValue);
-            foreach (AltUnityObjectLight aUO in altUnityObjects)
+            foreach (AltUnityObjectLight altUnityObject in altUnityObjects)
             {
-                if (aUO.id == generatedId || aUO.transformId == generatedId)
+                if (altUnityObject.id == generatedId || altUnityObject.transformId == generatedId)
                 {
                     generating = true;
                     break;

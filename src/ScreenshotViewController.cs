@@ -27,7 +27,7 @@ public class ScreenshotViewController : MonoBehaviour
     /// Mouse or touch moves go out at most once every this many frames while the pointer is over
     /// the screenshot, so the driver is not flooded each frame.
     /// </summary>
-    private int frameMOveMOuseCounterLimit = 15;
+    private int frameMoveMouseCounterLimit = 15;
     private int frameMoveMouseCounter = 0;
     private AltUnityVector2 originalSize = new AltUnityVector2();
     private Dictionary<KeyCode, float> keyPressed = new Dictionary<KeyCode, float>();
@@ -164,7 +164,7 @@ public class ScreenshotViewController : MonoBehaviour
             screenAction = ScreenAction.Swiping;
             _prevMousePosition = coordinatesInApplication(Input.mousePosition);
         }
-        if (screenAction == ScreenAction.Swiping && frameMoveMouseCounter >= frameMOveMOuseCounterLimit && MouseOnScreenshot)
+        if (screenAction == ScreenAction.Swiping && frameMoveMouseCounter >= frameMoveMouseCounterLimit && MouseOnScreenshot)
         {
             sendTouchMove();
         }
@@ -220,7 +220,7 @@ public class ScreenshotViewController : MonoBehaviour
                 keyPressed.Remove(pressedKey.Key);
             }
         }
-        if (frameMoveMouseCounter >= frameMOveMOuseCounterLimit && MouseOnScreenshot)
+        if (frameMoveMouseCounter >= frameMoveMouseCounterLimit && MouseOnScreenshot)
         {
             sendMouseMove();
         }
@@ -252,7 +252,7 @@ public class ScreenshotViewController : MonoBehaviour
                 keysDown.Remove(pressedKey);
             }
         }
-        if (frameMoveMouseCounter >= frameMOveMOuseCounterLimit && MouseOnScreenshot)
+        if (frameMoveMouseCounter >= frameMoveMouseCounterLimit && MouseOnScreenshot)
         {
             sendMouseMove();
         }

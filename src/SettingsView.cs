@@ -49,7 +49,7 @@ public class SettingsView : MonoBehaviour
     {
         initUITheme();
         initColorPicker();
-        initHighlightWith();
+        initHighlightWidth();
         initMaxFrameRate();
         initBackgroundLiveUpdate();
         initShowDisabledObjects();
@@ -112,7 +112,7 @@ public class SettingsView : MonoBehaviour
         maxFrameRateDropDown.onValueChanged.AddListener(OnMaxFrameRateChanged);
     }
 
-    private void initHighlightWith()
+    private void initHighlightWidth()
     {
         highlightWidthSlider = GameObject.Find("HighlightWidthSettings/Slider").GetComponent<Slider>();
         highlightWidthInputField = GameObject.Find("HighlightWidthSettings/InputField (TMP)").GetComponent<TMP_InputField>();

@@ -139,7 +139,7 @@ public class InspectorController : MonoBehaviour
     public void OnSelectInHierarchy(int id)
     {
         AltUnityDriverController.FindElement(id);
-        var cameraSize = new AltUnityVector2(0, 0); ;
+        var cameraSize = new AltUnityVector2(0, 0);
         if (LiveScreenShoting && !SettingsData.ZoomInWhenLiveUpdate)
         {
             cameraSize = ScreenshotData.Size;
@@ -157,7 +157,7 @@ public class InspectorController : MonoBehaviour
 
     public void OnGetScreenshot(int id)
     {
-        AltUnityVector2 cameraSize = new AltUnityVector2(0, 0); ;
+        AltUnityVector2 cameraSize = new AltUnityVector2(0, 0);
         if (LiveScreenShoting && !SettingsData.ZoomInWhenLiveUpdate)
         {
             cameraSize = ScreenshotData.Size;

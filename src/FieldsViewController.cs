@@ -219,7 +219,7 @@ public class FieldsViewController : BaseTreeViewController
         }
         parent.Type = AltUnityType.primitive;
         parent.Value = value;
-        CurrentMaxValueLength[parent.Generation] = Mathf.Max(CurrentMaxValueLength[parent.Generation], GetTextSize(parent.Value.ToString()));
+        CurrentMaxValueLength[parent.Generation] = Mathf.Max(CurrentMaxValueLength[parent.Generation], GetTextSize(parent.Value));
     }
 
     void addPropertyFromArray(string propertyValueJson, FieldElement parent)
@@ -307,8 +307,6 @@ public class FieldsViewController : BaseTreeViewController
         var max = 0f;
         for (int i = 0; i < CurrentMaxKeyLength.Count; i++)
         {
-            var key = CurrentMaxKeyLength[i];
-            var value = CurrentMaxValueLength[i];
             // Each generation is indented by 15 more, e.g. depth 2 with key 80 and value 40 gives
             // 80 + 40 + 30 = 150; 25 is added to the overall maximum.
             max = Mathf.Max(max, CurrentMaxKeyLength[i] + CurrentMaxValueLength[i] + i * 15);

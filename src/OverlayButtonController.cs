@@ -34,7 +34,7 @@ public class OverlayButtonController : MonoBehaviour
     {
         // Height of the screen scaled to minWidth wide. The panel hides when width² < 1000·height:
         // 600x400 gives 666.7, which hides it, and 1920x1080 gives 562.5, which shows it.
-        float height = minWidth * ((float)Screen.height / (float)Screen.width);
+        float height = minWidth * ((float)Screen.height / Screen.width);
         if (Screen.width < height)
         {
             HidePanel();

@@ -360,8 +360,8 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             var siblings = parentValue != null ? (IList)parentValue.children : Engine.Roots;
-            siblings.Remove(parentValue != null ? (object)this : gameObject);
-            siblings.Add(parentValue != null ? (object)this : gameObject);
+            siblings.Remove(parentValue != null ? this : gameObject);
+            siblings.Add(parentValue != null ? this : gameObject);
         }
 
         public Vector3 localPosition
